@@ -119,7 +119,7 @@ namespace DRAVEVIO.Robotics.Dcl
 			{
 				Name = (string)e.Attribute("Name"),
 				Value = (string)e.Attribute("Value"),
-				Unit = (string)e.Attribute("Unit") ?? string.Empty,
+				Unit = (string)e.Attribute("Unit"),
 				ValueExist = e.Attribute("Value") != null,
 			}).ToArray();
 		}

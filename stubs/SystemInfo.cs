@@ -1,5 +1,6 @@
 // Stand-in for the robot controller's system information (DRAVEVIO.Robotics.Dcl.SystemInfo):
 // the modules and options of the connected controller's file, serving only the members that the views call.
+using System;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -84,7 +85,7 @@ namespace DRAVEVIO.Robotics.Dcl.SystemInfo
 			return element.Elements("Option").Select(e => new Option
 			{
 				Name = (string)e.Attribute("Name"),
-				Type = (OptionType)System.Enum.Parse(typeof(OptionType), (string)e.Attribute("Type") ?? "options"),
+				Type = (OptionType)Enum.Parse(typeof(OptionType), (string)e.Attribute("Type") ?? "options"),
 				VersionInfo = (string)e.Attribute("Version"),
 				SubOptions = Options(e, OptionType.NotSet),
 			}).Where(o => type == OptionType.NotSet || o.Type == type).ToArray();
