@@ -1006,7 +1006,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
                     StringBuilder spaces = new StringBuilder(TpsCtrlInfo.TreeSpaces);
                     for (int i = ((TpsCtrlInfoTreeListViewItem)this.SelectedItem).Level; i >= 0; i--)
                     {
-                        spaces.Append(TpsCtrlInfo.TreeSpaces.Substring(0, 3));
+                        spaces.Append(TpsCtrlInfo.SubSpaces);
                     }
                     spaces.Append(sName);
 
