@@ -578,17 +578,11 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		{
 			try
 			{
-				string tmp = null;
-				string aNameStr = null;
-				string keyStr = null;
-						
-				aNameStr = _dclController.Name;
-				this.AddPropertyItem(this._nameLabel, aNameStr);
+				this.AddPropertyItem(this._nameLabel, _dclController.Name);
 
-				keyStr = _dclController.Id;
-				this.AddPropertyItem(this._idLabel, keyStr);
+				this.AddPropertyItem(this._idLabel, _dclController.Id);
 
-				tmp = this._dclController.SystemName;
+				string tmp = this._dclController.SystemName;
 				if(tmp == null)
 				{
 					tmp = string.Empty;
@@ -618,9 +612,7 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 		{
 			try
 			{
-                string[] names = null;
-
-				names = this._dclController.InstalledSystems;
+				string[] names = this._dclController.InstalledSystems;
 
 				if(names != null)
 				{
@@ -872,35 +864,33 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 			{
 				try
 				{
-					object tag = null;
-
                     if (this.SelectedItem.SubItems[1].Text.IndexOf("Device") > 0)
 					{
 						this.ExpandDevice(this.SelectedIndex);
 					}
                     else if (this.SelectedItem.Text.IndexOf(_tpsRM.GetString("STBINFO_TXT_CTRL_PROP")) > 0)
 					{
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_INST_SYS2"), 2, "general", tag);
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_NETWORK_CONN"), 0, "general", tag);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_INST_SYS2"), 2, "general", null);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_NETWORK_CONN"), 0, "general", null);
 					}
                     else if (this.SelectedItem.Text.IndexOf(_tpsRM.GetString("STBINFO_TXT_SYS_PROP")) > 0)
 					{
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_ADD_OPTIONS"), 2, "AdditionalOptions", tag);
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_DRIVE_MODULES"), 0, "general", tag);
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_CONTROL_MODULE"), 0, "general", tag);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_ADD_OPTIONS"), 2, "AdditionalOptions", null);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_DRIVE_MODULES"), 0, "general", null);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_CONTROL_MODULE"), 0, "general", null);
 					}
                     else if (this.SelectedItem.Text.IndexOf(_tpsRM.GetString("STBINFO_TXT_ROBOT_WARE")) > 0)
 					{
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_OPTIONS2"), 2, "general", tag);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_OPTIONS2"), 2, "general", null);
 					}
                     else if (this.SelectedItem.Text.IndexOf(_tpsRM.GetString("STBINFO_TXT_CONTROL_MODULE")) > 0)
 					{
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_OPTIONS2"), 2, "ControlModuleOptions", tag);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_OPTIONS2"), 2, "ControlModuleOptions", null);
 					}
                     else if (this.SelectedItem.Text.IndexOf(_tpsRM.GetString("STBINFO_TXT_DRIVE_MODULES")) <= 0 && this.SelectedItem.Text.IndexOf(_tpsRM.GetString("STBINFO_TXT_NETWORK_CONN")) > 0)
 					{
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_WAN"), 2, "general", tag);
-                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_SERVICE_PORT"), 2, "general", tag);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_WAN"), 2, "general", null);
+                        this.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_SERVICE_PORT"), 2, "general", null);
 					}
 
 					this.Invalidate();
