@@ -238,10 +238,10 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
                 if (_tpsTreeList.SelectedItem.SubItems[1].Text == "DriveModule")
 				{
-                    Module modu = (Module)_tpsTreeList.Items[selIndex].Tag;
-                    _tpsTreeList.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_OPTIONS2"), 2, "ModuleOption", modu.Options);
+                    Module module = (Module)_tpsTreeList.Items[selIndex].Tag;
+                    _tpsTreeList.InsertTreeListItem(_tpsRM.GetString("STBINFO_TXT_OPTIONS2"), 2, "ModuleOption", module.Options);
 
-                    ShowModule(modu, false, true);
+                    ShowModule(module, false, true);
 				}
                 else if (_tpsTreeList.SelectedItem.SubItems[1].Text == "ModuleOption")
 				{
