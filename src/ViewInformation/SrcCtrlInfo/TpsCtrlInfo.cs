@@ -1123,9 +1123,6 @@ namespace DRAVEVIO.Robotics.Tps.Controls
 
         }
 
-        static TpsCtrlInfo()
-        { }
-
         internal const string ValueSpaces = "   ";
         internal const string TreeSpaces = "      ";
         internal const string SubSpaces = "   ";
